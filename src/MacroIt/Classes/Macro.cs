@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.IO;
@@ -491,6 +492,8 @@ namespace MacroIt.Classes
             {
                 try
                 {
+                    CCompiler.OnCompileScriptError += new CodeCompiler.CompilerEventDelegate(CCompiler_OnCompileScriptError);
+                    CCompiler.OnCompilerError += new CodeCompiler.CompilerErrorEventDelegate(CCompiler_OnCompilerError);
                     CCompiler.CodeToCompile = itm.CodeToRun;
                     CCompiler.Compile(true);
                 }
@@ -499,6 +502,28 @@ namespace MacroIt.Classes
                     Do_OnMacroError(this, err, err.ToString());
                 }
             }
+        }
+        /// <summary>
+        /// The script did not compile, or has no class CScript: its errors go on to OnMacroError.
+        /// </summary>
+        private void CCompiler_OnCompileScriptError(object sender, CodeCompiler.CompilerEventArgs e)
+        {
+            string sText = "";
+            foreach (CompilerError ce in e.CodeCompiler.results.Errors)
+            {
+                if (!ce.IsWarning)
+                {
+                    sText += ce.ToString() + Environment.NewLine;
+                }
+            }
+            Do_OnMacroError(this, new Exception(sText), sText);
+        }
+        /// <summary>
+        /// The script threw or has no Main: the exception goes on to OnMacroError.
+        /// </summary>
+        private void CCompiler_OnCompilerError(object sender, CodeCompiler.CompilerErrorArgs e)
+        {
+            Do_OnMacroError(this, e.err, e.Text);
         }
         private void MacroItem_RunRemote(MacroItem itm)
         {

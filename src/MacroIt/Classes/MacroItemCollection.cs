@@ -94,6 +94,7 @@ namespace MacroIt.Classes
             nItem.DisplayText = nMacroItem.DisplayText;
             nItem.Filename = nMacroItem.Filename;
             nItem.KeyData = nMacroItem.KeyData;
+            nItem.MacroCommand = nMacroItem.MacroCommand;
             nItem.MacroType = nMacroItem.MacroType;
             nItem.RemoteIP = nMacroItem.RemoteIP;
             nItem.RemotePort = nMacroItem.RemotePort;

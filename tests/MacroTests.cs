@@ -1,0 +1,115 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using MacroIt.Classes;
+using Xunit;
+
+public class MacroTests
+{
+	static MacroItem Item(MacroItem.ItemMacroType type)
+	{
+		return new MacroItem(type);
+	}
+
+	[Fact]
+	public void MoveMouseStepMovesThePointer()
+	{
+		Macro macro = new Macro();
+		MacroItem itm = Item(MacroItem.ItemMacroType.MoveMouse);
+		itm.XPos = 123;
+		itm.YPos = 45;
+		macro.Items.Add(itm);
+		macro.StartMacro(false);
+
+		MouseAndKeyBoard.POINTAPI pnt = new MouseAndKeyBoard().GetMousePosition();
+		Assert.Equal(123, pnt.x);
+		Assert.Equal(45, pnt.y);
+	}
+
+	[Fact]
+	public void LoopPlaysAgainUntilStopped()
+	{
+		Macro macro = new Macro();
+		int runs = 0;
+		macro.Items.Add(Item(MacroItem.ItemMacroType.None));
+		macro.OnMacroItemRun += delegate { runs++; };
+		macro.OnMacroLoop += delegate { if (runs == 3) macro.StopMacro(); };
+		macro.StartMacro(true);
+		Assert.Equal(3, runs);
+		Assert.False(macro.Running);
+	}
+
+	[Fact]
+	public void SavedMacroOpensAgainAndOtherFilesAreRefused()
+	{
+		string file = Path.GetTempFileName();
+		try
+		{
+			Macro macro = new Macro();
+			MacroItem itm = Item(MacroItem.ItemMacroType.PressKey);
+			itm.KeyData = "Control+Shift(65)";
+			macro.Items.Add(itm);
+			macro.SaveMacro(file);
+
+			Macro opened = new Macro();
+			opened.LoadMacro(file);
+			Assert.Equal(MacroItem.ItemMacroType.PressKey, opened.Items.Item(0).MacroType);
+			Assert.Equal("Control+Shift(65)", opened.Items.Item(0).KeyData);
+
+			using (Stream stream = File.Create(file))
+				new BinaryFormatter().Serialize(stream, new Hashtable());
+			Exception err = null;
+			opened.OnMacroError += delegate(object sender, Macro.MacroErrorArgs e) { err = e.err; };
+			opened.LoadMacro(file);
+			Assert.NotNull(err);
+			Assert.Equal(0, opened.Items.Count);
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+
+	[Fact]
+	public void CloneKeepsTheRemoteCommand()
+	{
+		MacroItem itm = Item(MacroItem.ItemMacroType.RunRemote);
+		itm.MacroCommand = 2;
+		Assert.Equal(2, new MacroItemCollection().CloneItem(itm).MacroCommand);
+	}
+
+	[Fact]
+	public void CustomCodeRunsAndItsErrorsReachOnMacroError()
+	{
+		string file = Path.GetTempFileName();
+		try
+		{
+			Macro macro = new Macro();
+			List<Macro.MacroErrorArgs> errors = new List<Macro.MacroErrorArgs>();
+			macro.OnMacroError += delegate(object sender, Macro.MacroErrorArgs e) { errors.Add(e); };
+			string[] scripts = {
+				"class CScript { public void Main() { Undefined(); } }",
+				"class CScript { public void Main() { throw new System.InvalidOperationException(); } }",
+				"class CScript { public void Main() { System.IO.File.WriteAllText(@\"" + file + "\", \"ran\"); } }" };
+			foreach (string script in scripts)
+			{
+				MacroItem itm = Item(MacroItem.ItemMacroType.RunCode);
+				itm.CodeToRun = script;
+				macro.Items.Add(itm);
+			}
+			macro.StartMacro(false);
+
+			Assert.Equal(2, errors.Count);
+			Assert.Contains("CS0103", errors[0].Text);
+			Assert.IsType<InvalidOperationException>(Assert.IsType<TargetInvocationException>(errors[1].err).InnerException);
+			Assert.Equal("ran", File.ReadAllText(file));
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+}

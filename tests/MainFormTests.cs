@@ -1,0 +1,79 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MacroIt;
+using MacroIt.Classes;
+using MacroIt.Controls;
+using Xunit;
+
+/// <summary>
+/// These create frmMain directly, and so begin behind the licence check in Main.
+/// </summary>
+public class MainFormTests
+{
+	static void Press(Control control, Keys keys)
+	{
+		typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(control, new object[] { new KeyEventArgs(keys) });
+	}
+
+	[Fact]
+	public void HotkeysAddStepsAfterTheSelectedRowAndDeleteRemovesIt()
+	{
+		using (frmMain form = new frmMain())
+		{
+			form.txtValue.Text = "hello";
+			Press(form, Keys.Control | Keys.Shift | Keys.T);
+			Press(form, Keys.Control | Keys.Shift | Keys.B);
+			MacroItem itm = form.Macro.Items.Item(0);
+			Assert.Equal(MacroItem.ItemMacroType.SendString, itm.MacroType);
+			Assert.Equal("hello", itm.StringToSend);
+			Assert.Same(itm, ((VRCoolListItem)form.List.Items[0]).ReferenceLink);
+
+			form.List.SelectedIndex = 0;
+			form.Number.Value = 3;
+			Press(form, Keys.Control | Keys.Shift | Keys.P);
+			Assert.Equal(MacroItem.ItemMacroType.Pause, form.Macro.Items.Item(1).MacroType);
+			Assert.Equal(3, form.Macro.Items.Item(1).SecondsToPause);
+			Assert.Equal(3, form.List.Items.Count);
+
+			Press(form.List, Keys.Delete);
+			Assert.Equal(MacroItem.ItemMacroType.None, form.Macro.Items.Item(1).MacroType);
+			Assert.Equal(2, form.List.Items.Count);
+		}
+	}
+
+	[Fact]
+	public void RemoteStartPlaysTheMacro()
+	{
+		frmMain form = new frmMain();
+		bool played = false;
+		form.Macro.Items.Add(new MacroItem(MacroItem.ItemMacroType.None));
+		form.RefreshList();
+		form.Macro.OnMacroItemRun += delegate { played = true; };
+		form.Show();
+		try
+		{
+			WaitFor(delegate { return form.Server.Running; });
+			int port = int.Parse((string)form.Settings.ProSettings["RemoteControlPort"]);
+			new RemoteControlClient("127.0.0.1", port, "start").StartClient();
+			WaitFor(delegate { return played; });
+		}
+		finally
+		{
+			form.Close();
+		}
+	}
+
+	static void WaitFor(Func<bool> done)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!done() && DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Thread.Sleep(10);
+		}
+		Assert.True(done());
+	}
+}
