@@ -9,16 +9,11 @@ using Xunit;
 
 public class MacroTests
 {
-	static MacroItem Item(MacroItem.ItemMacroType type)
-	{
-		return new MacroItem(type);
-	}
-
 	[Fact]
 	public void MoveMouseStepMovesThePointer()
 	{
 		Macro macro = new Macro();
-		MacroItem itm = Item(MacroItem.ItemMacroType.MoveMouse);
+		MacroItem itm = new MacroItem(MacroItem.ItemMacroType.MoveMouse);
 		itm.XPos = 123;
 		itm.YPos = 45;
 		macro.Items.Add(itm);
@@ -34,7 +29,7 @@ public class MacroTests
 	{
 		Macro macro = new Macro();
 		int runs = 0;
-		macro.Items.Add(Item(MacroItem.ItemMacroType.None));
+		macro.Items.Add(new MacroItem(MacroItem.ItemMacroType.None));
 		macro.OnMacroItemRun += delegate { runs++; };
 		macro.OnMacroLoop += delegate { if (runs == 3) macro.StopMacro(); };
 		macro.StartMacro(true);
@@ -49,7 +44,7 @@ public class MacroTests
 		try
 		{
 			Macro macro = new Macro();
-			MacroItem itm = Item(MacroItem.ItemMacroType.PressKey);
+			MacroItem itm = new MacroItem(MacroItem.ItemMacroType.PressKey);
 			itm.KeyData = "Control+Shift(65)";
 			macro.Items.Add(itm);
 			macro.SaveMacro(file);
@@ -76,7 +71,7 @@ public class MacroTests
 	[Fact]
 	public void CloneKeepsTheRemoteCommand()
 	{
-		MacroItem itm = Item(MacroItem.ItemMacroType.RunRemote);
+		MacroItem itm = new MacroItem(MacroItem.ItemMacroType.RunRemote);
 		itm.MacroCommand = 2;
 		Assert.Equal(2, new MacroItemCollection().CloneItem(itm).MacroCommand);
 	}
@@ -96,7 +91,7 @@ public class MacroTests
 				"class CScript { public void Main() { System.IO.File.WriteAllText(@\"" + file + "\", \"ran\"); } }" };
 			foreach (string script in scripts)
 			{
-				MacroItem itm = Item(MacroItem.ItemMacroType.RunCode);
+				MacroItem itm = new MacroItem(MacroItem.ItemMacroType.RunCode);
 				itm.CodeToRun = script;
 				macro.Items.Add(itm);
 			}
