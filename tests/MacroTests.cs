@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.Serialization.Formatters.Binary;
 using MacroIt.Classes;
 using Xunit;
@@ -29,12 +31,15 @@ public class MacroTests
 	{
 		Macro macro = new Macro();
 		int runs = 0;
+		List<int> depths = new List<int>();
 		macro.Items.Add(new MacroItem(MacroItem.ItemMacroType.None));
-		macro.OnMacroItemRun += delegate { runs++; };
+		macro.OnMacroItemRun += delegate { runs++; depths.Add(new StackTrace().FrameCount); };
 		macro.OnMacroLoop += delegate { if (runs == 3) macro.StopMacro(); };
 		macro.StartMacro(true);
 		Assert.Equal(3, runs);
 		Assert.False(macro.Running);
+		// Every pass runs at the same depth, so a long loop cannot overflow the stack.
+		Assert.Equal(depths[0], depths[2]);
 	}
 
 	[Fact]
@@ -88,13 +93,17 @@ public class MacroTests
 			string[] scripts = {
 				"class CScript { public void Main() { Undefined(); } }",
 				"class CScript { public void Main() { throw new System.InvalidOperationException(); } }",
-				"class CScript { public void Main() { System.IO.File.WriteAllText(@\"" + file + "\", \"ran\"); } }" };
+				"class CScript { public void Main() { System.IO.File.WriteAllText(@\"" + file + "\", new System.Data.DataTable(\"ran\").TableName); } }" };
 			foreach (string script in scripts)
 			{
 				MacroItem itm = new MacroItem(MacroItem.ItemMacroType.RunCode);
 				itm.CodeToRun = script;
 				macro.Items.Add(itm);
 			}
+			// A dynamic assembly has no file to reference; the assemblies loaded after it are
+			// still referenced.
+			AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Dynamic"), AssemblyBuilderAccess.Run);
+			Assembly.Load("System.Data, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
 			macro.StartMacro(false);
 
 			Assert.Equal(2, errors.Count);

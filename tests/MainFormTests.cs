@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -57,12 +59,31 @@ public class MainFormTests
 		{
 			WaitFor(delegate { return form.Server.Running; });
 			int port = int.Parse((string)form.Settings.ProSettings["RemoteControlPort"]);
+			// A client that resets its connection leaves the server listening.
+			TcpClient dropped = new TcpClient("127.0.0.1", port);
+			dropped.LingerState = new LingerOption(true, 0);
+			dropped.Client.Close();
 			new RemoteControlClient("127.0.0.1", port, "start").StartClient();
 			WaitFor(delegate { return played; });
 		}
 		finally
 		{
 			form.Close();
+		}
+	}
+
+	[Fact]
+	public void ListDrawsARowWhoseImageIndexIsPastTheLastImage()
+	{
+		using (VRCoolList list = new VRCoolList())
+		using (Bitmap bmp = new Bitmap(200, 25))
+		using (Graphics g = Graphics.FromImage(bmp))
+		{
+			list.ImageList = new ImageList();
+			list.ImageList.Images.Add(new Bitmap(16, 16));
+			list.Items.Add(new VRCoolListItem("Beep", 1, null));
+			typeof(VRCoolList).GetMethod("OnDrawItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list,
+				new object[] { new DrawItemEventArgs(g, list.Font, new Rectangle(0, 0, 200, 25), 0, DrawItemState.None) });
 		}
 	}
 

@@ -220,12 +220,16 @@ namespace MacroIt.Classes
                 options.GenerateInMemory = true;
                 options.MainClass = "CScript.Main";
                 options.IncludeDebugInformation = false;
-                // Every assembly already loaded in this process is referenced, so scripts can use
-                // the host's own types, including those in MacroIt.Classes.
+                // Every assembly already loaded in this process from a file is referenced, so scripts
+                // can use the host's own types, including those in MacroIt.Classes. Dynamic and
+                // in-memory assemblies have no file to reference.
                 Assembly[] asm = AppDomain.CurrentDomain.GetAssemblies();
                 foreach (Assembly a in asm)
                 {
-                    options.ReferencedAssemblies.Add(a.Location);
+                    if (!a.IsDynamic && a.Location != "")
+                    {
+                        options.ReferencedAssemblies.Add(a.Location);
+                    }
                 }
             }
             catch (Exception err)

@@ -144,9 +144,10 @@ namespace MacroIt.Classes
                 IFormatter formatter = new BinaryFormatter();
                 // Limits deserialized types to the ones a macro file is made of.
                 formatter.Binder = new MacroFileBinder();
-                Stream stream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                Items = (MacroItemCollection)formatter.Deserialize(stream);
-                stream.Close();
+                using (Stream stream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Items = (MacroItemCollection)formatter.Deserialize(stream);
+                }
             }
             catch (Exception err)
             {
@@ -161,9 +162,10 @@ namespace MacroIt.Classes
             try
             {
                 IFormatter formatter = new BinaryFormatter();
-                Stream stream = new FileStream(Filename, FileMode.Create, FileAccess.Write, FileShare.None);
-                formatter.Serialize(stream, Items);
-                stream.Close();
+                using (Stream stream = new FileStream(Filename, FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    formatter.Serialize(stream, Items);
+                }
             }
             catch (Exception err)
             {
@@ -232,6 +234,7 @@ namespace MacroIt.Classes
         }
         private void DoMacroCollection()
         {
+        NextPass:
             if (Running == false)
             {
                 return;
@@ -306,11 +309,12 @@ namespace MacroIt.Classes
                         return;
                     }
                 }
-                // Each further pass is a nested call, and OnMacroLoop is raised before it begins.
+                // Each further pass starts again from the top, and OnMacroLoop is raised before it
+                // begins.
                 if ((LoopMacro == true) && (Running == true))
                 {
                     Do_OnMacroLoop(this);
-                    DoMacroCollection();
+                    goto NextPass;
                 }
                 else
                 {

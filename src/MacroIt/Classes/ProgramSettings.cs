@@ -68,15 +68,17 @@ namespace MacroIt.Classes
 				ProSettings.Clear();
 				IFormatter formatter = new BinaryFormatter();
 				// Only a Hashtable may be read back; any other type throws, and the catch below
-				// swallows it.
+				// puts the defaults back.
 				formatter.Binder = new SettingsBinder();
-				Stream stream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-		
-				ProSettings = (Hashtable)formatter.Deserialize(stream);
-				stream.Close();
+				using(Stream stream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+				{
+					ProSettings = (Hashtable)formatter.Deserialize(stream);
+				}
 			}
 			catch (Exception)
 			{
+				ProSettings = new Hashtable();
+				HotKeysSetup();
 			}
 		}
 		
@@ -86,9 +88,10 @@ namespace MacroIt.Classes
 			{
 				IFormatter formatter = new BinaryFormatter();
 				// FileMode.Create overwrites any existing file; failures are silent.
-				Stream stream = new FileStream(Filename, FileMode.Create, FileAccess.Write, FileShare.None);
-				formatter.Serialize(stream, ProSettings);
-				stream.Close();
+				using(Stream stream = new FileStream(Filename, FileMode.Create, FileAccess.Write, FileShare.None))
+				{
+					formatter.Serialize(stream, ProSettings);
+				}
 			}
 			catch (Exception)
 			{

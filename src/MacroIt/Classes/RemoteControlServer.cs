@@ -70,26 +70,36 @@ namespace MacroIt.Classes
 					// Blocks until a client connects. listener.Stop in StopServer ends this wait
 					// by making it throw into the catch below.
 					TcpClient client = listener.AcceptTcpClient();
-					data = null;
-
-					NetworkStream stream = client.GetStream();
-
-					if(StopIt)					
-						break;					
-
-					while ((i = stream.Read(bytes, 0, bytes.Length))!=0) 
+					try
 					{
-						if(StopIt)
-							break;
+						data = null;
 
-						// Each read of up to 256 bytes becomes its own upper-cased command, so a
-						// long or split send arrives as several events.
-						data = System.Text.Encoding.ASCII.GetString(bytes, 0, i);
-						data = data.ToUpper();
-						Do_OnCommand(this, data);
+						NetworkStream stream = client.GetStream();
+
+						if(StopIt)					
+							break;					
+
+						while ((i = stream.Read(bytes, 0, bytes.Length))!=0) 
+						{
+							if(StopIt)
+								break;
+
+							// Each read of up to 256 bytes becomes its own upper-cased command, so a
+							// long or split send arrives as several events.
+							data = System.Text.Encoding.ASCII.GetString(bytes, 0, i);
+							data = data.ToUpper();
+							Do_OnCommand(this, data);
+						}
 					}
-
-					client.Close();
+					catch (Exception)
+					{
+						// A client that resets, or a command handler that throws, ends only this
+						// connection; the server goes on listening.
+					}
+					finally
+					{
+						client.Close();
+					}
 				}
 			}
 
@@ -162,15 +172,15 @@ namespace MacroIt.Classes
 		{
 			try
 			{
-				TcpClient client = new TcpClient(Server, Port);
-				// Characters outside ASCII are sent as '?'.
-				Byte[] data = Encoding.ASCII.GetBytes(Command);
+				using (TcpClient client = new TcpClient(Server, Port))
+				{
+					// Characters outside ASCII are sent as '?'.
+					Byte[] data = Encoding.ASCII.GetBytes(Command);
 
-				NetworkStream stream = client.GetStream();
-				stream.Write(data, 0, data.Length);
-				stream.Close();
-				client.Close();
-				client = null;
+					NetworkStream stream = client.GetStream();
+					stream.Write(data, 0, data.Length);
+					stream.Close();
+				}
 			}
 
 			catch (Exception)

@@ -242,7 +242,7 @@ namespace MacroIt.Controls
 					// With icons on, every item must be a VRCoolListItem; any other type fails
 					// this cast and surfaces as an ArgumentException.
 					VRCoolListItem itemEx = (VRCoolListItem)this.Items[e.Index];
-					if(itemEx.ImageIndex <= mImageList.Images.Count)
+					if(itemEx.ImageIndex < mImageList.Images.Count)
 					{
 						mImageList.Draw(e.Graphics, fontSpacer, (int)center.Y - mImageList.ImageSize.Height / 2, itemEx.ImageIndex);
 						fontSpacer += mImageList.ImageSize.Width;
