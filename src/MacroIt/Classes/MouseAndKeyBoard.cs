@@ -140,7 +140,7 @@ namespace MacroIt.Classes
         }
         public void KeyDown(byte KeyCode)
         {
-            keybd_event(KeyCode, 0x45, 0, 0);
+            keybd_event(KeyCode, 0x45, KEYEVENTF_KEYDOWN, 0);
         }
         public void KeyUp(int KeyCode)
         {
