@@ -399,7 +399,7 @@ namespace MacroIt.Classes
         {
             try
             {
-                PlaySound(itm.Filename, new IntPtr(), 0x0001);
+                PlaySound(itm.Filename, IntPtr.Zero, 0x0001);
             }
             catch (Exception err)
             {
