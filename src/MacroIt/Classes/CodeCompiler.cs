@@ -217,9 +217,7 @@ namespace MacroIt.Classes
                 options.GenerateExecutable = false;
                 options.GenerateInMemory = true;
                 options.IncludeDebugInformation = false;                
-                options.GenerateInMemory = true;
                 options.MainClass = "CScript.Main";
-                options.IncludeDebugInformation = false;
                 // Every assembly already loaded in this process from a file is referenced, so scripts
                 // can use the host's own types, including those in MacroIt.Classes. Dynamic and
                 // in-memory assemblies have no file to reference.
