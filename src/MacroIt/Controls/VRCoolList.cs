@@ -197,10 +197,10 @@ namespace MacroIt.Controls
 				if(e.Index < 0 || e.Index > Items.Count)
 					return;
 			
-				Rectangle size = e.Bounds;
-				PointF center = FindCenter(size);
+				Rectangle bounds = e.Bounds;
+				PointF center = FindCenter(bounds);
 				Font numFont = new Font("Arial", 8);
-				Font normFont = new Font("Arial", 8, FontStyle.Regular | FontStyle. Bold, GraphicsUnit.Point);
+				Font normFont = new Font("Arial", 8, FontStyle.Bold, GraphicsUnit.Point);
 				// Running x offset: starts at 6 and grows by each part's width plus margin. A
 				// number 10 wide gives 22, then a 16-pixel icon gives 44.
 				int fontSpacer = 6;
@@ -216,13 +216,13 @@ namespace MacroIt.Controls
 					isSelected = true;
 
 				if(isSelected)
-					e.Graphics.FillRectangle(new LinearGradientBrush(size, mSelectedColor, mFadeColor, LinearGradientMode.Vertical), size);
+					e.Graphics.FillRectangle(new LinearGradientBrush(bounds, mSelectedColor, mFadeColor, LinearGradientMode.Vertical), bounds);
 				else
-					e.Graphics.FillRectangle(new LinearGradientBrush(size, mNormalColor, mFadeColor, LinearGradientMode.Vertical), size);
+					e.Graphics.FillRectangle(new LinearGradientBrush(bounds, mNormalColor, mFadeColor, LinearGradientMode.Vertical), bounds);
 
 				// Drawn on the last pixel row inside the bounds, so the next item's fill does not
 				// cover it.
-				e.Graphics.DrawLine(new Pen(mSeperator, 1), size.Left, size.Bottom - 1, size.Right, size.Bottom - 1);
+				e.Graphics.DrawLine(new Pen(mSeperator, 1), bounds.Left, bounds.Bottom - 1, bounds.Right, bounds.Bottom - 1);
 				#endregion						
 			
 				#region Item Number
@@ -279,7 +279,7 @@ namespace MacroIt.Controls
 		private PointF FindCenter(Rectangle rect)
 		{				
 			// Uses integer halves: bounds at Top 25 with Height 25 give Y = 50 - 12 = 38.
-			return new PointF(0,0){X = rect.Right - rect.Width / 2 , Y = rect.Bottom - rect.Height / 2};
+			return new PointF(rect.Right - rect.Width / 2, rect.Bottom - rect.Height / 2);
 		}
 
 	}
